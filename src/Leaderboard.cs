@@ -26,7 +26,7 @@ public class Leaderboard : MonoBehaviour
     private static  Leaderboard Instance;
 
     private static readonly string LEADERBOARD_SERVICE = "Leaderboard Service";
-    private static readonly string LEADERBOARD_URL = "https://scores.example/leaderboard";
+    private static string LEADERBOARD_URL { get { return System.Environment.GetEnvironmentVariable("LEADERBOARD_URL") ?? "https://scores.example/leaderboard"; } }
 
     // Use this for initialization
     public void Start()
