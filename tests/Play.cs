@@ -29,7 +29,7 @@ static class Play
     /// <summary>Puts a copy of the spawner's enemy of that name at a place, as EnemySpawner.Spawn does.</summary>
     public static Enemy Drop(string name, Vector3 at)
     {
-        Enemy prefab = EnemySpawner.instance.enemies.First(e => e.name == name);
+        Enemy prefab = EnemySpawner.instance.enemies.First(e => e.gameObject.name == name);
         GameObject enemy = UnityEngine.Object.Instantiate(prefab.gameObject);
         enemy.transform.position = at;
         return enemy.GetComponent<Enemy>();
