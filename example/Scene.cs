@@ -77,6 +77,7 @@ static class Scene
         GameObject ball = Make("Player", null, 0, 0, -0.5f);
         ball.tag = "Player";
         Player player = ball.AddComponent<Player>();
+        player.defaultSizeIncrease = 0.5f;
         ball.AddComponent<PlayerController>().MovementForce = 300;
         ball.AddComponent<PlayerCollider>();
         ball.AddComponent<PlayerGuns>();
@@ -119,7 +120,7 @@ static class Scene
         EnemyPlayer enemyPlayer = enemyBall.AddComponent<EnemyPlayer>();
         enemyPlayer.EndGameOnDeath = false;
         enemyPlayer.defaultSizeIncrease = 0.05f;
-        enemyBall.AddComponent<EnemyPlayerController>().MovementForce = 200;
+        enemyBall.AddComponent<EnemyPlayerController>().MovementForce = 600;
         enemyBall.AddComponent<PlayerCollider>();
         enemyBall.AddComponent<PlayerGuns>();
         enemyBall.AddComponent<HealthBar>();

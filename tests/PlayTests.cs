@@ -65,12 +65,12 @@ public class PlayTests
         Player player = Player.instance;
         Enemy wasp = Play.Absorb("Wasp");
         Assert.Same(player.transform, wasp.transform.parent);
-        Assert.Equal(1.5f, player.GetComponent<SphereCollider>().radius);
+        Assert.Equal(1f, player.GetComponent<SphereCollider>().radius);
         Assert.Equal(new Vector3(1, 0, 0).ToString(), player.Composition.ToString());
         Assert.False(wasp.GetComponent<EBehavior>().enabled);
         Assert.Contains(player.GetComponentsInChildren<Gun>(), g => g.enabled);
 
-        Enemy boar = Play.Drop("Boar", Ball + new Vector3(1.6f, 0, 0.4f));
+        Enemy boar = Play.Drop("Boar", Ball + new Vector3(1.2f, 0, 0.4f));
         Play.Run("frames 1");
         Assert.True(boar.transform.parent != player.transform, "a phase 1 enemy stays free at phase 0");
         Assert.True(player.GetComponent<Rigidbody>().velocity.x < -1, "and pushes the ball away");
