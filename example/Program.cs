@@ -66,11 +66,11 @@ public static class Program
     /// <summary>The GUI labels of the last frame, the visible UI, and what the camera sees.</summary>
     static void Show()
     {
-        Console.WriteLine(string.Format("-- {0:F2} s", Time.timeSinceLevelLoad));
+        Camera camera = Camera.main;
+        Console.WriteLine(string.Format("-- {0:F2} s, camera at {1} z {2:F1}", Time.timeSinceLevelLoad, At(camera.transform.position), camera.transform.position.z));
         Console.WriteLine("gui: " + string.Join(" | ", GUI.drawn));
         Console.WriteLine("ui: " + string.Join(" | ", Engine.components.OfType<Graphic>().Where(g => g.visible && !(g is Text t && t.text == ""))
             .Select(g => g is Text t ? Name(g.gameObject) + " \"" + t.text + "\"" : Name(g.gameObject))));
-        Camera camera = Camera.main;
         Vector3 low = camera.ScreenToWorldPoint(new Vector3(0, 0, 0.1f - camera.transform.position.z));
         Vector3 high = camera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0.1f - camera.transform.position.z));
         Func<Vector3, bool> seen = p =>

@@ -82,7 +82,9 @@ static class Scene
         ball.AddComponent<PlayerCollider>();
         ball.AddComponent<PlayerGuns>();
         ball.AddComponent<HealthBar>();
-        ball.AddComponent<Rigidbody>().drag = 1;
+        Rigidbody body = ball.AddComponent<Rigidbody>();
+        body.drag = 1;
+        body.constraints = RigidbodyConstraints.FreezePositionZ;
         ball.AddComponent<SphereCollider>();
         ball.AddComponent<AudioSource>();
         player.blobSprite = Make("Blob", ball);
@@ -124,7 +126,9 @@ static class Scene
         enemyBall.AddComponent<PlayerCollider>();
         enemyBall.AddComponent<PlayerGuns>();
         enemyBall.AddComponent<HealthBar>();
-        enemyBall.AddComponent<Rigidbody>().drag = 3;
+        Rigidbody enemyBody = enemyBall.AddComponent<Rigidbody>();
+        enemyBody.drag = 3;
+        enemyBody.constraints = RigidbodyConstraints.FreezePositionZ;
         enemyBall.AddComponent<SphereCollider>();
         EnemyBalls = Make("Enemy Ball Spawner").AddComponent<CreateEnemyBall>();
         EnemyBalls.EnemyBallPrefab = Template(enemyBall);

@@ -74,6 +74,8 @@ public class PlayTests
         Play.Run("frames 1");
         Assert.True(boar.transform.parent != player.transform, "a phase 1 enemy stays free at phase 0");
         Assert.True(player.GetComponent<Rigidbody>().velocity.x < -1, "and pushes the ball away");
+        Play.Run("frames 30");
+        Assert.Equal(-0.5f, Ball.z);
 
         Play.Start("click", "frames 1");
         Player.instance.TakeDamage(3);

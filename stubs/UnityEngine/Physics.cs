@@ -7,8 +7,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8 }
+
     public class Rigidbody : Component
     {
+        public RigidbodyConstraints constraints;
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public float mass = 1;
@@ -31,6 +34,7 @@ namespace UnityEngine
 
         internal void Move(float dt)
         {
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
             transform.position += velocity * dt;
             velocity *= Mathf.Clamp(1 - drag * dt, 0, 1);
             if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
