@@ -88,6 +88,7 @@ public static class Program
         Console.WriteLine("enemies: " + string.Join(", ", Engine.components.OfType<Enemy>()
             .Where(e => e.gameObject.activeInHierarchy && e.GetComponent<EBehavior>().enabled && seen(e.transform.position))
             .Select(e => Name(e.gameObject) + " " + At(e.transform.position) + (e.GetComponentsInChildren<SpriteGlow>().Any(g => g.enabled) ? " glowing" : ""))));
+        Console.WriteLine("shots: " + string.Join(", ", Engine.components.OfType<Projectile>().Where(p => seen(p.transform.position)).Select(p => At(p.transform.position))));
         Console.WriteLine("tiles: " + string.Join(", ", Engine.components.OfType<BiomeTile>()
             .Where(t => { Bounds b = t.GetComponent<BoxCollider>().bounds; return b.min.x < high.x && b.max.x > low.x && b.min.y < high.y && b.max.y > low.y; })
             .GroupBy(t => t.type).OrderBy(g => g.Key).Select(g => g.Key + " " + g.Count())));
