@@ -121,7 +121,7 @@ static class Scene
         GameObject enemyBall = Make("Enemy Ball");
         EnemyPlayer enemyPlayer = enemyBall.AddComponent<EnemyPlayer>();
         enemyPlayer.EndGameOnDeath = false;
-        enemyPlayer.defaultSizeIncrease = 0.05f;
+        enemyPlayer.defaultSizeIncrease = 0.03f;
         enemyBall.AddComponent<EnemyPlayerController>().MovementForce = 600;
         enemyBall.AddComponent<PlayerCollider>();
         enemyBall.AddComponent<PlayerGuns>();

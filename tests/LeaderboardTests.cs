@@ -111,6 +111,10 @@ public class LeaderboardTests : IDisposable
         Assert.Equal(60, ball.GetComponentsInChildren<Enemy>().Length);
         Assert.Equal(3, ball.Phase);
         Assert.Equal(1, CreateEnemyBall.Instance.AliveEnemyBalls);
+
+        ball.transform.position = Player.instance.transform.position + new Vector3(ball.Radius() + 0.4f, 0, -0.5f);
+        Play.Run("frames 1");
+        Assert.True(Player.instance.GetComponent<Rigidbody>().velocity.x < -1, "the ball knocks the player");
     }
 
     [Fact]
@@ -153,8 +157,9 @@ public class LeaderboardTests : IDisposable
         Assert.True(ball.CurrentHealth() < health, "the player's shots hurt the ball");
         Assert.Contains("Zed", Play.Run("frames 1", "show").Split('\n').First(l => l.StartsWith("gui:")));
 
+        int alive = CreateEnemyBall.Instance.AliveEnemyBalls;
         ball.TakeDamage(ball.CurrentHealth());
-        Assert.Equal(0, CreateEnemyBall.Instance.AliveEnemyBalls);
+        Assert.Equal(alive - 1, CreateEnemyBall.Instance.AliveEnemyBalls);
         Assert.False(ball.gameObject.activeSelf);
     }
 

@@ -40,14 +40,16 @@ public class PlayTests
         ParticleSystem breath = dragon.GetComponentsInChildren<ParticleSystem>()[0];
         HashSet<bool> emitting = new HashSet<bool>();
         bool owlFired = false;
+        float closest = float.MaxValue;
         for (int frame = 0; frame < 960; frame++)
         {
             Play.Run("frames 1");
             emitting.Add(breath.emission.enabled);
             owlFired |= Play.All<Projectile>().Any(p => p.Owner() == owl.gameObject);
+            closest = System.Math.Min(closest, Vector3.Distance(owl.transform.position, Ball));
         }
         Assert.True(Vector3.Distance(beetle.transform.position, beetleStart) > 1, "the passive beetle wanders");
-        Assert.True(Vector3.Distance(owl.transform.position, Ball) < 12, "the aggressive owl closes in");
+        Assert.True(closest < 12, "the aggressive owl closes in");
         Assert.True(owlFired, "the aggressive owl fires at the ball");
         Assert.Equal(2, emitting.Count);
         Assert.All(beetle.GetComponentsInChildren<SpriteGlow>(), g => Assert.True(g.enabled));

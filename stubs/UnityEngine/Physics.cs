@@ -23,11 +23,14 @@ namespace UnityEngine
 
         public void AddTorque(Vector3 torque) { angularVelocity += torque / mass * Time.deltaTime; }
 
-        /// <summary>Pushes away from the explosion, weaker with distance, nothing beyond the radius.</summary>
+        /// <summary>Pushes away from the explosion, weaker with the distance to the body's collider, nothing beyond the radius.</summary>
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
         {
             Vector3 away = transform.position - explosionPosition;
-            float distance = away.magnitude;
+            Collider collider = GetComponent<Collider>();
+            Bounds b = collider == null ? new Bounds(transform.position, Vector3.zero) : collider.bounds;
+            Vector3 nearest = new Vector3(Mathf.Clamp(explosionPosition.x, b.min.x, b.max.x), Mathf.Clamp(explosionPosition.y, b.min.y, b.max.y), Mathf.Clamp(explosionPosition.z, b.min.z, b.max.z));
+            float distance = Vector3.Distance(nearest, explosionPosition);
             if (explosionRadius > 0 && distance > explosionRadius) return;
             AddForce(away.normalized * explosionForce * (explosionRadius > 0 ? 1 - distance / explosionRadius : 1));
         }
