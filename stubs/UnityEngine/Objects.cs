@@ -10,8 +10,6 @@ namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
-    public enum Space { World, Self }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute
     {
@@ -148,7 +146,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
         public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { go.BroadcastMessage(methodName, value, options); }
     }
 
@@ -227,12 +224,7 @@ namespace UnityEngine
             if (worldPositionStays) { position = p; rotation = r; }
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
-        }
+        public void Translate(Vector3 translation) { position += rotation * translation; }
 
         public void LookAt(Transform target) { LookAt(target.position); }
 

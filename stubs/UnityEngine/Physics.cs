@@ -53,10 +53,9 @@ namespace UnityEngine
         [NonSerialized] internal readonly int id = ++count;
         public bool enabled = true;
         public bool isTrigger;
-        public Vector3 center;
         public abstract Bounds bounds { get; }
 
-        internal Vector3 worldCenter { get { return transform.position + transform.rotation * Vector3.Scale(transform.lossyScale, center); } }
+        internal Vector3 worldCenter { get { return transform.position; } }
 
         internal Rigidbody attachedRigidbody
         {
@@ -117,7 +116,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -131,7 +129,7 @@ namespace UnityEngine
             foreach (Collider c in Engine.components.OfType<Collider>().Where(c => c.live && (layerMask & (1 << c.gameObject.layer)) != 0))
             {
                 float d = c is SphereCollider s ? HitSphere(ray, s.worldCenter, s.worldRadius) : HitBox(ray, c.bounds);
-                if (d <= maxDistance && d < hitInfo.distance) hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) };
+                if (d <= maxDistance && d < hitInfo.distance) hitInfo = new RaycastHit { collider = c, distance = d };
             }
             return hitInfo.collider != null;
         }

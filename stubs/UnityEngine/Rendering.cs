@@ -48,7 +48,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material material;
         public int sortingOrder;
         public string sortingLayerName = "Default";
@@ -56,10 +55,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite;
-    }
+    public class SpriteRenderer : Renderer { }
 
     public class Material : Object
     {
