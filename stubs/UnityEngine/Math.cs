@@ -181,5 +181,10 @@ namespace UnityEngine
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
         public Vector3 min { get { return center - size / 2; } }
         public Vector3 max { get { return center + size / 2; } }
+
+        internal Vector3 ClosestPoint(Vector3 p)
+        {
+            return new Vector3(Mathf.Clamp(p.x, min.x, max.x), Mathf.Clamp(p.y, min.y, max.y), Mathf.Clamp(p.z, min.z, max.z));
+        }
     }
 }

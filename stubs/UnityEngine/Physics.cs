@@ -29,8 +29,7 @@ namespace UnityEngine
             Vector3 away = transform.position - explosionPosition;
             Collider collider = GetComponent<Collider>();
             Bounds b = collider == null ? new Bounds(transform.position, Vector3.zero) : collider.bounds;
-            Vector3 nearest = new Vector3(Mathf.Clamp(explosionPosition.x, b.min.x, b.max.x), Mathf.Clamp(explosionPosition.y, b.min.y, b.max.y), Mathf.Clamp(explosionPosition.z, b.min.z, b.max.z));
-            float distance = Vector3.Distance(nearest, explosionPosition);
+            float distance = Vector3.Distance(b.ClosestPoint(explosionPosition), explosionPosition);
             if (explosionRadius > 0 && distance > explosionRadius) return;
             AddForce(away.normalized * explosionForce * (explosionRadius > 0 ? 1 - distance / explosionRadius : 1));
         }
@@ -54,8 +53,6 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
         public abstract Bounds bounds { get; }
-
-        internal Vector3 worldCenter { get { return transform.position; } }
 
         internal Rigidbody attachedRigidbody
         {
@@ -82,7 +79,7 @@ namespace UnityEngine
             get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); }
         }
 
-        public override Bounds bounds { get { return new Bounds(worldCenter, Vector3.one * worldRadius * 2); } }
+        public override Bounds bounds { get { return new Bounds(transform.position, Vector3.one * worldRadius * 2); } }
     }
 
     public class BoxCollider : Collider
@@ -101,7 +98,7 @@ namespace UnityEngine
                 {
                     e += new Vector3(Math.Abs(axis.x), Math.Abs(axis.y), Math.Abs(axis.z));
                 }
-                return new Bounds(worldCenter, e * 2);
+                return new Bounds(transform.position, e * 2);
             }
         }
     }
@@ -128,7 +125,7 @@ namespace UnityEngine
             hitInfo = new RaycastHit { distance = float.PositiveInfinity };
             foreach (Collider c in Engine.components.OfType<Collider>().Where(c => c.live && (layerMask & (1 << c.gameObject.layer)) != 0))
             {
-                float d = c is SphereCollider s ? HitSphere(ray, s.worldCenter, s.worldRadius) : HitBox(ray, c.bounds);
+                float d = c is SphereCollider s ? HitSphere(ray, s.transform.position, s.worldRadius) : HitBox(ray, c.bounds);
                 if (d <= maxDistance && d < hitInfo.distance) hitInfo = new RaycastHit { collider = c, distance = d };
             }
             return hitInfo.collider != null;
@@ -163,15 +160,10 @@ namespace UnityEngine
 
         static bool Overlap(Collider a, Collider b)
         {
-            if (a is SphereCollider sa && b is SphereCollider sb) return Vector3.Distance(sa.worldCenter, sb.worldCenter) < sa.worldRadius + sb.worldRadius;
+            if (a is SphereCollider sa && b is SphereCollider sb) return Vector3.Distance(sa.transform.position, sb.transform.position) < sa.worldRadius + sb.worldRadius;
             if (b is SphereCollider) { Collider t = a; a = b; b = t; }
             Bounds box = b.bounds;
-            if (a is SphereCollider s)
-            {
-                Vector3 c = s.worldCenter, lo = box.min, hi = box.max;
-                Vector3 closest = new Vector3(Mathf.Clamp(c.x, lo.x, hi.x), Mathf.Clamp(c.y, lo.y, hi.y), Mathf.Clamp(c.z, lo.z, hi.z));
-                return Vector3.Distance(c, closest) < s.worldRadius;
-            }
+            if (a is SphereCollider s) return Vector3.Distance(s.transform.position, box.ClosestPoint(s.transform.position)) < s.worldRadius;
             Bounds other = a.bounds;
             return other.min.x < box.max.x && box.min.x < other.max.x && other.min.y < box.max.y && box.min.y < other.max.y
                 && other.min.z < box.max.z && box.min.z < other.max.z;
@@ -184,17 +176,16 @@ namespace UnityEngine
             {
                 r.Move(Time.deltaTime);
             }
-            List<Collider> all = Engine.components.OfType<Collider>().Where(c => c.live).ToList();
+            List<(Collider collider, Rigidbody body)> all = Engine.components.OfType<Collider>().Where(c => c.live).Select(c => (c, c.attachedRigidbody)).ToList();
             HashSet<(int, int)> now = new HashSet<(int, int)>();
             List<(Collider, Collider)> began = new List<(Collider, Collider)>();
-            foreach (Collider a in all)
+            foreach ((Collider a, Rigidbody body) in all)
             {
-                Rigidbody body = a.attachedRigidbody;
                 if (body == null) continue;
-                foreach (Collider b in all)
+                foreach ((Collider b, Rigidbody other) in all)
                 {
                     (int, int) key = (Math.Min(a.id, b.id), Math.Max(a.id, b.id));
-                    if (a == b || now.Contains(key) || b.attachedRigidbody == body || !Overlap(a, b)) continue;
+                    if (a == b || now.Contains(key) || other == body || !Overlap(a, b)) continue;
                     now.Add(key);
                     if (!overlapping.Contains(key)) began.Add((a, b));
                 }
