@@ -24,6 +24,9 @@ public class BiomeTile : MonoBehaviour {
 
     public List<Vector2> contaminate(BiomeType type, int chainIndex) {
         this.type = type;
+        dust.gameObject.SetActive(false);
+        snow.gameObject.SetActive(false);
+        rain.gameObject.SetActive(false);
         switch (type) {
             case BiomeType.Desert: dust.gameObject.SetActive(true); break;
             case BiomeType.Ice: snow.gameObject.SetActive(true); break;
@@ -45,8 +48,8 @@ public class BiomeTile : MonoBehaviour {
             // apart. Both ranges are clamped to the grid edges.
             for (int r = Mathf.Clamp(row - 2, 0, maxRows - 1); r <= Mathf.Clamp(row + 2, 0, maxRows - 1); r++) {
                 for (int c = Mathf.Clamp(offset ? col : col - 1, 0, maxCols - 1); c <= Mathf.Clamp(offset ? col + 1 : col, 0, maxCols - 1); c++) {
-                    if (offset && c == col + 1 && row % 2 != r % 2) { continue; }
-                    if (!offset && c == col - 1 && row % 2 != r % 2) { continue; }
+                    if (offset && c == col + 1 && row % 2 == r % 2) { continue; }
+                    if (!offset && c == col - 1 && row % 2 == r % 2) { continue; }
                     if (r == row && c == col) { continue; }
                     tiles.Add(new Vector2(r, c));
                 }

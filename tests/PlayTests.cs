@@ -10,7 +10,10 @@ public class PlayTests
     [Fact]
     public void EnemiesDropInARingJustOutsideTheViewOfTheBiomeBelowUpToTheCap()
     {
-        Play.Start("click", "frames 1");
+        Play.Start("frames 1");
+        Vector3 desert = Play.All<BiomeTile>()[4 * 10 + 2].transform.position;
+        Player.instance.transform.position = new Vector3(desert.x, desert.y, Ball.z);
+        Play.Run("click");
         HashSet<Enemy> seen = new HashSet<Enemy>();
         for (int frame = 0; frame < 40; frame++)
         {

@@ -43,6 +43,10 @@ public class SceneTests
         // Rows interlock: every other row is shifted by three quarters of a tile and raised half a tile.
         Assert.Equal(new Vector3(48.75f, 27.05f, 0).ToString(), (tiles[10].transform.position - tiles[0].transform.position).ToString());
         Assert.Contains("tiles: Forest 1", Play.Run("show"));
+        // A spreading tile names only tiles that touch it, one hex step (about 55 units) away.
+        foreach (BiomeTile t in tiles)
+            foreach (Vector2 n in t.contaminate(t.type, 0))
+                Assert.InRange(Vector3.Distance(t.transform.position, tiles[(int)n.x * 10 + (int)n.y].transform.position), 50f, 60f);
     }
 
     [Fact]
