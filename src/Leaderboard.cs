@@ -36,10 +36,12 @@ public class Leaderboard : MonoBehaviour
 
     public static Leaderboard GetInstance()
     {
-        
+        if (Instance == null)
+        {
             GameObject g = new GameObject();
             g.name = LEADERBOARD_SERVICE;
             Instance = g.AddComponent<Leaderboard>();
+        }
         return Instance;
     }
 

@@ -55,6 +55,7 @@ public class LeaderboardTests : IDisposable
         Post(new LeaderboardRow("Bo", 9, 2, 4));
         Post(new LeaderboardRow("Cy", 5, 1, 3));
         Play.Start("key F1", "frames 2");
+        Assert.Single(Play.All<Leaderboard>());
         Assert.Contains("Leaderboard Title \"Leaderboard\" | Position \"1.\" | Name \"Bo\" | Absorbs \"9\" | Position \"2.\" | Name \"Cy\" | Absorbs \"5\" | Position \"3.\" | Name \"Ada\"", Play.Run("show"));
         Assert.DoesNotContain("Leaderboard", Play.Run("key F1", "frames 1", "show"));
 
