@@ -137,6 +137,10 @@ public class Player : MonoBehaviour
                 pos.z = -0.1f;
                 e.gameObject.transform.position = pos;
             }
+            if (currentHealth <= 0)
+            {
+                Die();
+            }
         }
     }
 
@@ -187,6 +191,11 @@ public class Player : MonoBehaviour
         }
 
         totalSize = totalComposition.x + totalComposition.y + totalComposition.z;
+        if (totalSize == 0)
+        {
+            Composition = Vector3.zero;
+            return;
+        }
         Composition.x = totalComposition.x / totalSize;
         Composition.y = totalComposition.y / totalSize;
         Composition.z = totalComposition.z / totalSize;

@@ -151,6 +151,9 @@ public class PlayTests
         Assert.Equal(12, Player.instance.CurrentHealth());
         Assert.Equal(new Vector3(1 / 7f, 3 / 7f, 3 / 7f).ToString(), Player.instance.Composition.ToString());
         Assert.NotSame(Player.instance.transform, Play.Absorb("Owl").transform.parent);
+
+        Player.instance.TakeDamage(6, true);
+        Assert.Equal(Vector3.zero.ToString(), Player.instance.Composition.ToString());
     }
 
     [Fact]
