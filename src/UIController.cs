@@ -126,6 +126,11 @@ public class UIController : MonoBehaviour
     public void LeaderboardDidLoad(LeaderboardRows rows)
     {
         UILeaderboardViewContainer.SetActive(true);
+        foreach (GameObject old in cachedLeaderboardRows)
+        {
+            Destroy(old);
+        }
+        cachedLeaderboardRows.Clear();
 
         // Ranks follow the received order, starting at one, so the third row reads "3.".
         int i = 1;
