@@ -91,7 +91,7 @@ public class Leaderboard : MonoBehaviour
 
         UnityWebRequest request = new UnityWebRequest(LEADERBOARD_URL, "POST");
         byte[] bodyRaw = new UTF8Encoding().GetBytes(JsonUtility.ToJson(r));
-        request.uploadHandler = (UploadHandler)new UploadHandlerRaw(bodyRaw);
+        request.uploadHandler = new UploadHandlerRaw(bodyRaw);
         request.SetRequestHeader("Content-Type", "application/json");
 
         yield return request.Send();

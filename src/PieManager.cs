@@ -51,7 +51,7 @@ public class PieManager : MonoBehaviour
         swImage.canvasRenderer.SetAlpha(a > 30 ? 1 : 0);
         swImage.transform.position = aImage.transform.position + Quaternion.AngleAxis(((float)curA) / -2, Vector3.forward) * Vector3.up * 30;
         shImage.canvasRenderer.SetAlpha(d > 30 ? 1 : 0);
-        shImage.transform.position = aImage.transform.position + Quaternion.AngleAxis(((float)-curA) + ((float)curD) / -2, Vector3.forward) * Vector3.up * 30;
+        shImage.transform.position = aImage.transform.position + Quaternion.AngleAxis(-curA + ((float)curD) / -2, Vector3.forward) * Vector3.up * 30;
         phaseLabel.text = (GameCamera.Instance.phase + 1).ToString();
     }
 }

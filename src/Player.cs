@@ -29,7 +29,7 @@ public class Player : MonoBehaviour
     {
         get
         {
-            return ((float)currentHealth) / ((float)MaxHealth);
+            return ((float)currentHealth) / MaxHealth;
         }
     }
 
@@ -213,7 +213,7 @@ public class Player : MonoBehaviour
         }
     }
 
-    public System.Collections.IEnumerator dieRoutine()
+    public IEnumerator dieRoutine()
     {
         for (int i = enemiesAbsorbed.Count - 1; i >= 0; i--)
         {
