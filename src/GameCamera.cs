@@ -61,7 +61,7 @@ public class GameCamera : MonoBehaviour {
         transform.position = new Vector3(Player.instance.transform.position.x, Player.instance.transform.position.y, zpos);
     }
 
-    public void PlayerIncreaseInSize(int size) {
+    public void PlayerIncreaseInSize(int enemyCount) {
         // The threshold is lastStep*EnemyStep+EnemyStep. For example, with lastStep 0 and
         // EnemyStep 4, the first phase begins once totalSize passes 4.
         if (Player.instance.totalSize > (lastStep * EnemyStep + EnemyStep)) {

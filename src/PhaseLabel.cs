@@ -20,7 +20,7 @@ public class PhaseLabel : MonoBehaviour
     /// OnGUI can run several times a frame; it needs a main camera with GameCamera.
     /// </summary>
     public void OnGUI() {
-        string m_Text = "Phase: " + Camera.main.GetComponent<GameCamera>().phase;
-        GUI.Label(new Rect(10, 30, 100, 20), m_Text);
+        string phase = "Phase: " + Camera.main.GetComponent<GameCamera>().phase;
+        GUI.Label(new Rect(10, 30, 100, 20), phase);
     }
 }

@@ -66,8 +66,8 @@ public class PlayerCollider : MonoBehaviour
             ParticleSystem[] particles = en.GetComponentsInChildren<ParticleSystem>();
             for (int i = 0; i < particles.Length; i++)
             {
-                var p = particles[i].emission;
-                p.enabled = false;
+                var em = particles[i].emission;
+                em.enabled = false;
             }
 
 

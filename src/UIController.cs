@@ -115,12 +115,11 @@ public class UIController : MonoBehaviour
         int enemiesAbsorbed = Player.instance.NumberOfEnemiesAbsorbed();
         int phase = Camera.main.GetComponent<GameCamera>().phase;
         float size = Player.instance.Radius();
-        // Composition x, y and z are stored as red, green and blue.
-        float r = Player.instance.Composition.x;
-        float g = Player.instance.Composition.y;
-        float b = Player.instance.Composition.z;
+        float offense = Player.instance.Composition.x;
+        float defense = Player.instance.Composition.y;
+        float movement = Player.instance.Composition.z;
 
-        LeaderboardRow row = new LeaderboardRow(name, enemiesAbsorbed, phase, size, r, g, b);
+        LeaderboardRow row = new LeaderboardRow(name, enemiesAbsorbed, phase, size, offense, defense, movement);
         leaderboard.Add(row);
     }
     public void LeaderboardDidLoad(LeaderboardRows rows)
